@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using Privenor.BrailleApplication;
+using Xunit;
+
+namespace Privenor.Tests
+{
+    /// <summary>
+    /// Runs the program's commands through its entry, as a user does, over the executable's folder.
+    /// </summary>
+    public class ProgramTests : IDisposable
+    {
+        private static readonly string BasePath = Path.GetDirectoryName(typeof(Program).Assembly.Location);
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        private readonly StringWriter _out = new StringWriter();
+        private readonly StringWriter _error = new StringWriter();
+        private readonly TextWriter _oldOut = Console.Out;
+        private readonly TextWriter _oldError = Console.Error;
+
+        public ProgramTests()
+        {
+            Directory.CreateDirectory(_folder);
+            DeleteProfiles();
+            Console.SetOut(_out);
+            Console.SetError(_error);
+        }
+
+        public void Dispose()
+        {
+            Console.SetOut(_oldOut);
+            Console.SetError(_oldError);
+            DeleteProfiles();
+            Directory.Delete(_folder, true);
+        }
+
+        private static void DeleteProfiles()
+        {
+            foreach (var file in Directory.GetFiles(BasePath, "profiles*.xml"))
+                File.Delete(file);
+        }
+
+        private string[] OutputLines()
+        {
+            return _out.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        [Fact]
+        public void ListShowsTheShippedConfigurations()
+        {
+            Assert.Equal(0, Program.Main(new[] { "list" }));
+
+            var lines = OutputLines();
+            Assert.Equal(new[] { "Arabic", "Arabic grade 2", "English", "French" },
+                         lines[0].Substring("Translators: ".Length).Split(new[] { ", " }, StringSplitOptions.None).OrderBy(n => n));
+            Assert.Equal("Embossers: Standard", lines[1]);
+            Assert.Contains("Baud rates: 2441, 4800, 9600, 19200, 31250, 38400, 57600, 115200", lines);
+            Assert.Contains("Documents: Text Files|*.txt|Word 2007 and 2010 Files|*.docx|All files|*.*", lines);
+        }
+
+        [Fact]
+        public void NewProfilesAreSavedAndListed()
+        {
+            Assert.Equal(0, Program.Main(new[] { "new-profile", "First" }));
+            Assert.Equal(0, Program.Main(new[] { "new-profile", "Second" }));
+            Assert.Equal(0, Program.Main(new[] { "profiles" }));
+
+            Assert.Equal(new[] { "First", "Second" }, OutputLines());
+        }
+
+        [Fact]
+        public void EmbossSendsThePageRangeToTheProfilesPrinter()
+        {
+            Program.Main(new[] { "new-profile", "Printer" });
+            var application = new PrivenorApplication(BasePath);
+            var profiles = application.GetProfiles().ToArray();
+            profiles[0].Device = new DeviceDescriptor("Embosser", false);
+            application.SaveProfiles(profiles);
+            Environment.SetEnvironmentVariable("SPOOL_DIR", _folder);
+            var input = Path.Combine(_folder, "input.brl");
+            File.WriteAllText(input, "a\fb" + Environment.NewLine + "c\fd");
+
+            Assert.Equal(0, Program.Main(new[] { "emboss", "Printer", input, "1", "2", "2" }));
+
+            Assert.Equal("\u001b@b\r\nc\f", File.ReadAllText(Path.Combine(_folder, "Embosser")));
+            Assert.Equal(new[] { "100%" }, OutputLines());
+        }
+
+        [Fact]
+        public void PagesCountsFormFeedSeparatedPages()
+        {
+            var input = Path.Combine(_folder, "input.brl");
+            File.WriteAllText(input, "a\fb\fc");
+
+            Assert.Equal(0, Program.Main(new[] { "pages", input }));
+
+            Assert.Equal(new[] { "3" }, OutputLines());
+        }
+
+        [Fact]
+        public void BadCommandsPrintUsageAndErrorsTheirMessage()
+        {
+            Program.Main(new[] { "new-profile", "Saved" });
+            var missing = Path.Combine(_folder, "missing.txt");
+
+            Assert.Equal(1, Program.Main(new string[0]));
+            Assert.Equal(1, Program.Main(new[] { "translate", "Unsaved", missing, missing }));
+            Assert.Equal(1, Program.Main(new[] { "translate", "Saved", missing, missing, "--keep-nothing" }));
+            Assert.Equal(1, Program.Main(new[] { "emboss", "Saved", missing }));
+            Assert.Equal(4, _error.ToString().Split('\n').Count(l => l.StartsWith("usage: ")));
+
+            Assert.Equal(1, Program.Main(new[] { "translate", "Saved", missing, missing }));
+            Assert.Contains(missing, _error.ToString());
+        }
+    }
+}
