@@ -45,7 +45,7 @@ namespace Privenor.Braille
                 
                 case Languages.French:
                     ExecuteCommand("wbtranse.exe", "input.txt f n");
-                    ExecuteCommand("wconver.exe", "wbtrans_output output.txt f u"); 
+                    ExecuteCommand("wconver.exe", "wbtranse_output output.txt f u");
                     break;
             }
 

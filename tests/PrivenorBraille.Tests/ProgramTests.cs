@@ -45,6 +45,57 @@ namespace Privenor.Tests
             return _out.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         }
 
+        /// <summary>
+        /// Saves a new profile through the program, then edits it as a user edits profiles.xml.
+        /// </summary>
+        private static void SaveProfile(string name, Action<ApplicationProfile> edit)
+        {
+            Program.Main(new[] { "new-profile", name });
+            var application = new PrivenorApplication(BasePath);
+            var profiles = application.GetProfiles().ToArray();
+            edit(profiles.Single(p => p.Name == name));
+            application.SaveProfiles(profiles);
+        }
+
+        private static void WithHeaders(ApplicationProfile profile)
+        {
+            profile.Translator = "English";
+            profile.LinesPerPage = 5;
+            profile.CellsPerLine = 16;
+            profile.FirstPageHeader = profile.OddPageHeader = profile.EvenPageHeader = true;
+            profile.HeaderPageNumber = profile.HeaderSectionTitle = true;
+        }
+
+        [Fact]
+        public void TranslateTurnsATextFileIntoBraillePages()
+        {
+            SaveProfile("Text", WithHeaders);
+            var input = Path.Combine(_folder, "input.txt");
+            var output = Path.Combine(_folder, "output.brl");
+            File.WriteAllText(input, "Cats\nWe have 12 cats.\fThe end\n");
+
+            Assert.Equal(0, Program.Main(new[] { "translate", "Text", input, output }));
+
+            Assert.Equal(",cats         #a\n,cats\n,we have #ab\ncats4\n\f,cats         #b\n,the end\n",
+                         File.ReadAllText(output));
+            Assert.Equal(new[] { "100%" }, OutputLines());
+        }
+
+        [Fact]
+        public void TranslateTurnsAWordFileIntoBraillePages()
+        {
+            SaveProfile("Word", WithHeaders);
+            var input = Path.Combine(_folder, "input.docx");
+            var output = Path.Combine(_folder, "output.brl");
+            WordDocuments.Write(input);
+
+            Assert.Equal(0, Program.Main(new[] { "translate", "Word", input, output, "--keep-formatting", "--keep-alignment" }));
+
+            Assert.Equal(",title        #a\n,title\n,plain ^1bold\n      mid\n#a one\n" +
+                         "\f,title        #b\n#b two\n_4 dot\n" +
+                         "\f,title        #c\n,end\n", File.ReadAllText(output));
+        }
+
         [Fact]
         public void ListShowsTheShippedConfigurations()
         {
