@@ -1,6 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.IO.Ports;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Privenor.BrailleApplication;
 using Xunit;
 
@@ -135,6 +139,58 @@ namespace Privenor.Tests
 
             Assert.Equal("\u001b@b\r\nc\f", File.ReadAllText(Path.Combine(_folder, "Embosser")));
             Assert.Equal(new[] { "100%" }, OutputLines());
+        }
+
+        [Fact]
+        public void EmbossSendsTheJobOverTheSerialLine()
+        {
+            // socat joins two pseudo-terminals: the program's port and the embosser's end.
+            var port = Path.Combine(_folder, "port");
+            var embosser = Path.Combine(_folder, "embosser");
+            var line = Process.Start("socat", string.Format("pty,raw,echo=0,link={0} pty,raw,echo=0,link={1}", port, embosser));
+            try
+            {
+                for (var i = 0; i < 100 && !(File.Exists(port) && File.Exists(embosser)); i++)
+                    Thread.Sleep(50);
+                SaveProfile("Serial", p =>
+                {
+                    p.Device = new DeviceDescriptor(port, true);
+                    p.StopBits = StopBits.One;
+                });
+                var input = Path.Combine(_folder, "input.brl");
+                File.WriteAllText(input, "ab" + Environment.NewLine + "c\fd\fe");
+                var copy = "\u001b@ab\r\nc\fd";
+                var job = copy + "\f\f\f" + copy + "\f";
+                var received = Task.Run(() =>
+                {
+                    var bytes = new byte[job.Length];
+                    using (var stream = File.OpenRead(embosser))
+                        for (var count = 0; count < bytes.Length; )
+                            count += stream.Read(bytes, count, bytes.Length - count);
+                    return bytes;
+                });
+
+                var start = new ProcessStartInfo("mono", string.Format("\"{0}\" emboss Serial \"{1}\" 2 1 2",
+                                                                      typeof(Program).Assembly.Location, input))
+                {
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true
+                };
+                start.EnvironmentVariables["LD_PRELOAD"] = Path.Combine(BasePath, "modemlines.so");
+                var program = Process.Start(start);
+                if (!program.WaitForExit(30000))
+                    program.Kill();
+                var output = program.StandardOutput.ReadToEnd();
+
+                Assert.Equal(0, program.ExitCode);
+                Assert.True(received.Wait(10000));
+                Assert.Equal(job, new string(received.Result.Select(b => (char) b).ToArray()));
+                Assert.EndsWith("100%", output.TrimEnd());
+            }
+            finally
+            {
+                line.Kill();
+            }
         }
 
         [Fact]
