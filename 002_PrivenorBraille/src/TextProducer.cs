@@ -403,7 +403,7 @@ namespace Privenor.Braille
         {
             get { return _linesPerPage; }
             set {
-                if (_linesPerPage < 0)
+                if (value < 0)
                 {
                     throw new ArgumentOutOfRangeException();
                 }
@@ -420,7 +420,7 @@ namespace Privenor.Braille
         {
             get { return _charactersPerLine; }
             set {
-                if (_charactersPerLine < 0)
+                if (value < 0)
                 {
                     throw new ArgumentOutOfRangeException();
                 }

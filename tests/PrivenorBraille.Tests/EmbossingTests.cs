@@ -8,19 +8,8 @@ using Xunit;
 
 namespace Privenor.Tests
 {
-    public class EmbossingTests : IDisposable
+    public class EmbossingTests : FolderTests
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-
-        public EmbossingTests()
-        {
-            Directory.CreateDirectory(_folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_folder, true);
-        }
 
         private StandardEmbosser CreateEmbosser(IDevice device)
         {
@@ -47,6 +36,30 @@ namespace Privenor.Tests
             var copy = "<P>ab<L>c<B>d";
             Assert.Equal(copy + "<B><B><B>" + copy + "<E>", File.ReadAllText(Path.Combine(_folder, "Embosser")));
             Assert.Equal(new[] { 50, 100 }, progress);
+        }
+
+        [Fact]
+        public void APageRangeOutsideTheFileIsRefused()
+        {
+            var input = WriteInput("a\fb");
+            var embosser = CreateEmbosser(new RecordingDevice());
+
+            Assert.Throws<ArgumentOutOfRangeException>(() => embosser.Emboss(input, 1, 0, 1));
+            Assert.Throws<ArgumentOutOfRangeException>(() => embosser.Emboss(input, 1, 2, 1));
+            Assert.Throws<ArgumentOutOfRangeException>(() => embosser.Emboss(input, 1, 1, 3));
+        }
+
+        [Fact]
+        public void AnOddPageCountGetsOneMorePageBreakBetweenCopies()
+        {
+            var device = new RecordingDevice();
+            var embosser = CreateEmbosser(device);
+            embosser.Codepage = BrailleCodepage.US;
+
+            embosser.Emboss(WriteInput("\u2801\f\u2803\f\u2809"), 2, 1, 3);
+
+            Assert.Equal("<P>a<B>b<B>c", device.Text);
+            Assert.Equal("<B><B><B><B>", device.CopySeparator);
         }
     }
 }

@@ -13,10 +13,9 @@ namespace Privenor.Tests
     /// <summary>
     /// Runs the program's commands through its entry, as a user does, over the executable's folder.
     /// </summary>
-    public class ProgramTests : IDisposable
+    public class ProgramTests : FolderTests
     {
         private static readonly string BasePath = Path.GetDirectoryName(typeof(Program).Assembly.Location);
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         private readonly StringWriter _out = new StringWriter();
         private readonly StringWriter _error = new StringWriter();
         private readonly TextWriter _oldOut = Console.Out;
@@ -24,18 +23,17 @@ namespace Privenor.Tests
 
         public ProgramTests()
         {
-            Directory.CreateDirectory(_folder);
             DeleteProfiles();
             Console.SetOut(_out);
             Console.SetError(_error);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Console.SetOut(_oldOut);
             Console.SetError(_oldError);
             DeleteProfiles();
-            Directory.Delete(_folder, true);
+            base.Dispose();
         }
 
         private static void DeleteProfiles()

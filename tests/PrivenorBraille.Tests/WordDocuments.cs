@@ -59,7 +59,8 @@ namespace Privenor.Tests
 
         private static AbstractNum AbstractNum(int id, NumberFormatValues format)
         {
-            return new AbstractNum(new Level(new NumberingFormat { Val = format }) { LevelIndex = 0 }) { AbstractNumberId = id };
+            return new AbstractNum(new Level(new NumberingFormat { Val = format }) { LevelIndex = 0 },
+                                   new Level(new NumberingFormat { Val = format }) { LevelIndex = 1 }) { AbstractNumberId = id };
         }
     }
 }
