@@ -124,11 +124,7 @@ namespace Privenor.Tests
         [Fact]
         public void EmbossSendsThePageRangeToTheProfilesPrinter()
         {
-            Program.Main(new[] { "new-profile", "Printer" });
-            var application = new PrivenorApplication(BasePath);
-            var profiles = application.GetProfiles().ToArray();
-            profiles[0].Device = new DeviceDescriptor("Embosser", false);
-            application.SaveProfiles(profiles);
+            SaveProfile("Printer", p => p.Device = new DeviceDescriptor("Embosser", false));
             Environment.SetEnvironmentVariable("SPOOL_DIR", _folder);
             var input = Path.Combine(_folder, "input.brl");
             File.WriteAllText(input, "a\fb" + Environment.NewLine + "c\fd");
