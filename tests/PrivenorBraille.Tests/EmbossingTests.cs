@@ -10,7 +10,6 @@ namespace Privenor.Tests
 {
     public class EmbossingTests : FolderTests
     {
-
         private StandardEmbosser CreateEmbosser(IDevice device)
         {
             return new StandardEmbosser { JobPreamble = "<P>", JobPostamble = "<E>", LineBreak = "<L>", PageBreak = "<B>", Device = device };
