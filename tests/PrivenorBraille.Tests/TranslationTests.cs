@@ -19,8 +19,9 @@ namespace Privenor.Tests
             service.RequestTranslationOf(text);
             service.RequestTranslationOf("");
             service.RequestTranslationOf(text);
+            service.RequestTranslationOf("");
 
-            Assert.Equal(new[] { braille, "", braille }, service.GetTranslatedStrings());
+            Assert.Equal(new[] { braille, "", braille, "" }, service.GetTranslatedStrings());
         }
     }
 }
