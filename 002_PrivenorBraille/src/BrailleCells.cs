@@ -36,11 +36,10 @@ namespace Privenor.Braille
             var newChars = chars;
             foreach (var ch in newChars)
             {
-                // Only offsets 1 to 127 from U+2800 pass, so the blank cell and any cell using dot
-                // 8 are rejected.
+                // Offsets 0 to 255 from U+2800 pass, the blank cell and eight-dot cells included.
                 var code = (int)ch;
                 code -= 0x2800;
-                if (code < 1 || code > 127)
+                if (code < 0 || code > 255)
                 {
                     throw new ArgumentException("Characters must belong to the Unicode Braille block.");
                 }

@@ -11,7 +11,7 @@ namespace Privenor.Braille
     /// </summary>
     public class SerialPrinter : IDevice
     {
-        private static int[] _baudRates = new [] { 2441, 4800, 9600, 19200, 31250, 38400, 57600, 115200};
+        private static int[] _baudRates = new [] { 2400, 4800, 9600, 19200, 31250, 38400, 57600, 115200};
 
         public const int BUFFER_SIZE = 1024;
 
@@ -33,33 +33,38 @@ namespace Privenor.Braille
 
             printer.Open();
 
-            for (int i = 0; i < copies; i++)
+            try
             {
-                // The last copy gets the postamble instead of the separator, so the job ends
-                // without a trailing separator.
-                StringReader reader = i == copies - 1 ? new StringReader(text + jobPostamble) : new StringReader(copyText);
-
-                while ((read = reader.ReadBlock(buffer, 0, BUFFER_SIZE)) > 0)
+                for (int i = 0; i < copies; i++)
                 {
-                    while (!printer.CtsHolding) ;
+                    // The last copy gets the postamble instead of the separator, so the job ends
+                    // without a trailing separator.
+                    StringReader reader = i == copies - 1 ? new StringReader(text + jobPostamble) : new StringReader(copyText);
 
-                    // Busy-waits until CTS is raised, so a device that never raises it blocks this
-                    // call indefinitely.
-                    printer.Write(buffer, 0, read);
-                    sentCount += read;
-
-                    if (UpdateProgress != null)
+                    while ((read = reader.ReadBlock(buffer, 0, BUFFER_SIZE)) > 0)
                     {
-                        // With copies of zero the loop never runs, so len, which can then be zero
-                        // or negative, is never divided by.
-                        UpdateProgress(sentCount * 100 / len);
+                        while (!printer.CtsHolding) ;
+
+                        // Busy-waits until CTS is raised, so a device that never raises it blocks this
+                        // call indefinitely.
+                        printer.Write(buffer, 0, read);
+                        sentCount += read;
+
+                        if (UpdateProgress != null)
+                        {
+                            // With copies of zero the loop never runs, so len, which can then be zero
+                            // or negative, is never divided by.
+                            UpdateProgress(sentCount * 100 / len);
+                        }
                     }
+
+                    reader.Close();
                 }
-
-                reader.Close();
             }
-
-            printer.Close();
+            finally
+            {
+                printer.Close();
+            }
         }
 
 

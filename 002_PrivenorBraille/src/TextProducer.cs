@@ -307,6 +307,10 @@ namespace Privenor.Braille
         /// one result per request, in request order.
         /// </summary>
         private List<Action<IEnumerator<string>>> _commands;
+        /// <summary>
+        /// Requests sent to the service since its translations were last read.
+        /// </summary>
+        private int _requested;
 
         /// <summary>
         /// Constructor.
@@ -340,9 +344,12 @@ namespace Privenor.Braille
 
         public void Reset()
         {
-            // Only the recorded commands are discarded; the real producer and the service queue
-            // keep their state.
+            // The service still holds the requests already sent, so the replay first reads and
+            // drops their translations. The real producer starts over too.
+            var stale = _requested;
             _commands.Clear();
+            _commands.Add(itr => { for (int i = 0; i < stale; i++) itr.MoveNext(); });
+            _realProducer.Reset();
         }
 
         #endregion
@@ -354,6 +361,7 @@ namespace Privenor.Braille
             // Requested at once, so the request order matches the order in which the replayed
             // commands read results.
             _service.RequestTranslationOf(text);
+            _requested++;
             _commands.Add(itr => {
                 itr.MoveNext();
                 _realProducer.InsertText(itr.Current, style);
@@ -363,6 +371,7 @@ namespace Privenor.Braille
         public void SetNextSectionTitle(string title)
         {
             _service.RequestTranslationOf(title);
+            _requested++;
             _commands.Add(itr => {
                     itr.MoveNext();
                     _realProducer.SetNextSectionTitle(itr.Current);
@@ -378,6 +387,9 @@ namespace Privenor.Braille
             {
                 command(enumerator);
             }
+            // Replayed once only; a later call gives the same result.
+            _commands.Clear();
+            _requested = 0;
             return _realProducer.ToString();
         }
 
@@ -541,7 +553,8 @@ namespace Privenor.Braille
 
         public void RequestTranslationOf(string str)
         {
-            _requests.Add(str);
+            // Results come back one line each, so a line break inside a request goes as a space.
+            _requests.Add(str.Replace("\r\n", " ").Replace('\r', ' ').Replace('\n', ' '));
         }
 
         public string GetTranslationOfLatinLetter(int letter)

@@ -34,14 +34,19 @@ namespace Privenor.Braille
             // Opened read-only.
             _wordDocument = WordprocessingDocument.Open(inputPath, false);
 
-            // Descendants also reaches paragraphs nested in tables and other containers, in
-            // document order.
-            foreach (var paraghraph in _wordDocument.MainDocumentPart.Document.Descendants<Paragraph>())
+            try
             {
-                ProcessParagraph(paraghraph, producer);
+                // Descendants also reaches paragraphs nested in tables and other containers, in
+                // document order.
+                foreach (var paraghraph in _wordDocument.MainDocumentPart.Document.Descendants<Paragraph>())
+                {
+                    ProcessParagraph(paraghraph, producer);
+                }
             }
-
-            _wordDocument.Close();
+            finally
+            {
+                _wordDocument.Close();
+            }
 
             TextWriter writer = GetWriter(outputPath);
             writer.Write(producer.ToString());
@@ -113,16 +118,16 @@ namespace Privenor.Braille
 
             foreach (var run in paragraph.Descendants<Run>())
             {
-                // A run containing any break, line breaks included, becomes a new page and its
-                // text is skipped.
-                if (run.Descendants<Break>().ToArray().Length > 0)
+                // A run containing a page break becomes a new page and its text is skipped. Any
+                // other break stands in the text as a space.
+                if (run.Descendants<Break>().Any(b => b.Type != null && b.Type.Value == BreakValues.Page))
                 {
                     producer.InsertNewPage();
                     continue;
                 }
 
                 var style = GetTextStyle(run);
-                producer.InsertText(run.InnerText, style);
+                producer.InsertText(string.Concat(run.ChildElements.Select(e => e is Break ? " " : e.InnerText).ToArray()), style);
             }
         }
 
@@ -230,6 +235,11 @@ namespace Privenor.Braille
                 // number format defined for this level.
                 var nums = numbering.Descendants<NumberingInstance>().Where(n => n.NumberID.Value == numId.Value);
                 var abstractNumber = nums.Select(n => n.AbstractNumId.Val).FirstOrDefault();
+                // Numbering id zero, or one that names no instance, takes the paragraph out of any list.
+                if (abstractNumber == null)
+                {
+                    return null;
+                }
                 var abstracts = numbering.Descendants<AbstractNum>().Where(n => n.AbstractNumberId.Value == abstractNumber.Value);
 
                 var format = abstracts.Select(n => n.Descendants<Level>().Where(l => l.LevelIndex.Value == level.Value).Select(l => l.NumberingFormat.Val.Value).FirstOrDefault()).FirstOrDefault();

@@ -39,7 +39,7 @@ namespace Privenor.Tests
             WordDocuments.Write(input,
                                 WordDocuments.Paragraph(WordDocuments.ListItem(0, 1), new Run(new Text("a"))),
                                 WordDocuments.Paragraph(WordDocuments.ListItem(1, 1), new Run(new Text("b"))),
-                                WordDocuments.Paragraph(null, new Run(new Text("c"))),
+                                WordDocuments.Paragraph(WordDocuments.ListItem(0, 0), new Run(new Text("c"))),
                                 WordDocuments.Paragraph(WordDocuments.ListItem(0, 1), new Run(new Text("d"))),
                                 WordDocuments.Paragraph(WordDocuments.ListItem(0, 2), new Run(new Text("e"))));
 
@@ -58,12 +58,12 @@ namespace Privenor.Tests
                                 WordDocuments.Paragraph(new ParagraphProperties(new TextDirection { Val = TextDirectionValues.BottomToTopLeftToRight },
                                                                                 new Justification { Val = JustificationValues.Right }),
                                                         new Run(new RunProperties(new Underline()), new Text("b")),
-                                                        new Run(new Break(), new Text("skipped")),
-                                                        new Run(new Text("c"))));
+                                                        new Run(new Break { Type = BreakValues.Page }, new Text("skipped")),
+                                                        new Run(new Text("c"), new Break(), new Text("d"))));
 
-            Assert.Equal("paragraph Left|title a|text a None|paragraph Left|text b None|page|text c None|",
+            Assert.Equal("paragraph Left|title a|text a None|paragraph Left|text b None|page|text c d None|",
                          Parse(new WordParser(), input));
-            Assert.Equal("paragraph Middle|title a|text a Bold, Italic|paragraph Left|text b Underline|page|text c None|",
+            Assert.Equal("paragraph Middle|title a|text a Bold, Italic|paragraph Left|text b Underline|page|text c d None|",
                          Parse(new WordParser { KeepAlignment = true, KeepFormatting = true }, input));
         }
     }

@@ -121,5 +121,17 @@ namespace Privenor.Tests
             Assert.Equal("title T|paragraph Middle|text A Bold|page|item 1 2 Numeric|text B None|",
                          producer.ToString().Replace(Environment.NewLine, "|"));
         }
+
+        [Fact]
+        public void ResetDropsTheTextBeforeItAndASecondCallGivesTheSameResult()
+        {
+            var producer = new TransactionalTextProducer(new RecordingProducer(), new UpperCaseTranslationService());
+            producer.InsertText("a", TextStyles.None);
+            producer.Reset();
+            producer.InsertText("b", TextStyles.None);
+
+            Assert.Equal("reset|text B None|", producer.ToString().Replace(Environment.NewLine, "|"));
+            Assert.Equal("reset|text B None|", producer.ToString().Replace(Environment.NewLine, "|"));
+        }
     }
 }

@@ -107,7 +107,7 @@ namespace Privenor.Tests
             Assert.Equal(new[] { "Arabic", "Arabic grade 2", "English", "French" },
                          lines[0].Substring("Translators: ".Length).Split(new[] { ", " }, StringSplitOptions.None).OrderBy(n => n));
             Assert.Equal("Embossers: Standard", lines[1]);
-            Assert.Contains("Baud rates: 2441, 4800, 9600, 19200, 31250, 38400, 57600, 115200", lines);
+            Assert.Contains("Baud rates: 2400, 4800, 9600, 19200, 31250, 38400, 57600, 115200", lines);
             Assert.Contains("Documents: Text Files|*.txt|Word 2007 and 2010 Files|*.docx|All files|*.*", lines);
         }
 

@@ -18,10 +18,10 @@ namespace Privenor.Tests
             var service = new LegacyTranslationService(ToolsPath) { Language = language, GradeLevel = gradeLevel };
             service.RequestTranslationOf(text);
             service.RequestTranslationOf("");
-            service.RequestTranslationOf(text);
+            service.RequestTranslationOf(text + "\n" + text);
             service.RequestTranslationOf("");
 
-            Assert.Equal(new[] { braille, "", braille, "" }, service.GetTranslatedStrings());
+            Assert.Equal(new[] { braille, "", braille + " " + braille, "" }, service.GetTranslatedStrings());
         }
     }
 }
