@@ -46,8 +46,15 @@ namespace Privenor.BrailleApplication
                 stream.Close();
                 return new ApplicationProfile[0];
             }
-            var result = (ApplicationProfile[]) _serializer.Deserialize(stream);
-            stream.Close();
+            ApplicationProfile[] result;
+            try
+            {
+                result = (ApplicationProfile[]) _serializer.Deserialize(stream);
+            }
+            finally
+            {
+                stream.Close();
+            }
 
             return result;
         }
@@ -60,8 +67,14 @@ namespace Privenor.BrailleApplication
         public void SaveProfiles(IEnumerable<ApplicationProfile> profiles)
         {
             var stream = new StreamWriter(Path.Combine(_basePath, "profiles.new.xml"));
-            _serializer.Serialize(stream, profiles.ToArray());
-            stream.Close();
+            try
+            {
+                _serializer.Serialize(stream, profiles.ToArray());
+            }
+            finally
+            {
+                stream.Close();
+            }
             File.Replace(Path.Combine(_basePath, "profiles.new.xml"), Path.Combine(_basePath, "profiles.xml"), Path.Combine(_basePath, "profiles.old.xml"));
         }
 
@@ -282,7 +295,8 @@ namespace Privenor.BrailleApplication
 
         private bool CanParse(string extension, string filter)
         {
-            return filter.Contains("*" + extension);
+            // A file with no extension matches no filter, so it falls back to the text parser.
+            return extension != string.Empty && filter.Contains("*" + extension);
         }
 
         string _basePath;

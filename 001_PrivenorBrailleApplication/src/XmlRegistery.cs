@@ -47,16 +47,22 @@ namespace Privenor.BrailleApplication
         }
 
         /// <summary>
-        /// Each reader is closed only when the caller moves on to the next item, so the reader must
-        /// be used up before iteration resumes.
+        /// Each reader is closed when the caller moves on to the next item or stops iterating, so
+        /// the reader must be used up before iteration resumes.
         /// </summary>
         protected virtual IEnumerable<TextReader> GetFiles(string path)
         {
             foreach (var file in Directory.GetFiles(path, "*.xml"))
             {
                 var stream = new StreamReader(file);
-                yield return stream;
-                stream.Close();
+                try
+                {
+                    yield return stream;
+                }
+                finally
+                {
+                    stream.Close();
+                }
             }
         }
 
