@@ -182,7 +182,7 @@ namespace Privenor.BrailleApplication
 
         protected virtual IConfigurationRegistry<T> CreateRegistry<T>(string path)
         {
-            var registry = new XmlRegistery<T>();
+            var registry = new XmlRegistry<T>();
             registry.AddFromPath(path);
             return registry;
         }

@@ -8,11 +8,11 @@ using Xunit;
 
 namespace Privenor.Tests
 {
-    public class XmlRegisteryTests
+    public class XmlRegistryTests
     {
-        private static XmlRegistery<IEmbosser> Registry(params string[] preambles)
+        private static XmlRegistry<IEmbosser> Registry(params string[] preambles)
         {
-            var registry = new XmlRegistery<IEmbosser>();
+            var registry = new XmlRegistry<IEmbosser>();
             foreach (var preamble in preambles)
                 registry.AddConfiguration(new StringReader(string.Format(
                     "<ConfigurationObjectOfIEmbosser xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:type=\"CoStandardEmbosser\">" +

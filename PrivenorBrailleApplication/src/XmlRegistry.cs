@@ -11,9 +11,9 @@ namespace Privenor.BrailleApplication
     /// Registry of named configurations read from XML files. A later file with the same Name
     /// replaces an earlier one.
     /// </summary>
-    public class XmlRegistery<T> : IConfigurationRegistry<T>
+    public class XmlRegistry<T> : IConfigurationRegistry<T>
     {
-        public XmlRegistery()
+        public XmlRegistry()
         {
             _objects = new Dictionary<string, ConfigurationObject<T>>();
             _serializer = CreateSerializer();
