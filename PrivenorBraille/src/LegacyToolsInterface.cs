@@ -102,8 +102,7 @@ namespace Privenor.Braille
                     ? (ushort)106
                     : (ushort)(value[i] + 0x30);
 
-                char RussianLetter = (char)digit;
-                builder.Append(RussianLetter);
+                builder.Append((char)digit);
             }
 
             return ToUnicodeBraille(builder.ToString());
@@ -178,10 +177,10 @@ namespace Privenor.Braille
             // _normalize holds pairs, source then replacement, so its length must be even.
             for (int i = 0; i < _normalize.Length; i+=2)
             {
-                var arNumber = _normalize[i];
-                var enNumber = _normalize[i + 1];
+                var source = _normalize[i];
+                var replacement = _normalize[i + 1];
 
-                _normalizer.Map(arNumber, enNumber);
+                _normalizer.Map(source, replacement);
             }
 
             // Maps each ASCII Braille character to the Unicode Braille cell with the same dots.

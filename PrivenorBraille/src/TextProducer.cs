@@ -334,7 +334,7 @@ namespace Privenor.Braille
 
         public void InsertListItemParagraph(int level, int itemNumber, ListTypes listType)
         {
-            _commands.Add(str => _realProducer.InsertListItemParagraph(level, itemNumber, listType));
+            _commands.Add(itr => _realProducer.InsertListItemParagraph(level, itemNumber, listType));
         }
 
         public void InsertParagraph(LineAlignments alignment)

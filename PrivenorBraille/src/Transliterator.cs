@@ -45,7 +45,7 @@ namespace Privenor.Braille
         public string Transliterate(string text)
         {
             if (_recompileRegex)
-            {_CompileRegex(); _recompileRegex = false;}
+            {CompileRegex(); _recompileRegex = false;}
             if (string.IsNullOrEmpty(text)) {
                 return string.Empty;
             }
@@ -58,7 +58,7 @@ namespace Privenor.Braille
             return text;
         }
 
-        private void _CompileRegex()
+        private void CompileRegex()
         {
             if (_mappings.Count == 0) {
                 // With no mappings, text is returned unchanged.

@@ -38,9 +38,9 @@ namespace Privenor.Braille
             {
                 // Descendants also reaches paragraphs nested in tables and other containers, in
                 // document order.
-                foreach (var paraghraph in _wordDocument.MainDocumentPart.Document.Descendants<Paragraph>())
+                foreach (var paragraph in _wordDocument.MainDocumentPart.Document.Descendants<Paragraph>())
                 {
-                    ProcessParagraph(paraghraph, producer);
+                    ProcessParagraph(paragraph, producer);
                 }
             }
             finally

@@ -204,13 +204,13 @@ namespace Privenor.BrailleApplication
         protected virtual IEnumerable<IParser> CreateParsers()
         {
             var types = TypeLoader.ImplementersOf(typeof (IParser));
-            var l = new List<IParser>();
+            var parsers = new List<IParser>();
             foreach (var type in types)
             {
                 var parser = (IParser) type.Assembly.CreateInstance(type.FullName);
-                l.Add(parser);
+                parsers.Add(parser);
             }
-            return l;
+            return parsers;
         }
 
         protected virtual XmlSerializer CreateProfilesSerializer()

@@ -18,8 +18,8 @@ namespace Privenor.BrailleApplication
             {
                 // Excludes the base type itself but keeps abstract subclasses and interfaces.
                 // GetTypes throws if any assembly's types cannot be loaded.
-                var assemblyParsers = assembly.GetTypes().Where(t => baseType.IsAssignableFrom(t) && baseType != t).ToArray();
-                list.AddRange(assemblyParsers);
+                var implementers = assembly.GetTypes().Where(t => baseType.IsAssignableFrom(t) && baseType != t).ToArray();
+                list.AddRange(implementers);
             }
             return list;
         }
