@@ -33,12 +33,10 @@ namespace Privenor.Braille
                 // Empty input throws the same exception as null.
                 throw new ArgumentNullException("chars");
             }
-            var newChars = chars;
-            foreach (var ch in newChars)
+            foreach (var ch in chars)
             {
                 // Offsets 0 to 255 from U+2800 pass, the blank cell and eight-dot cells included.
-                var code = (int)ch;
-                code -= 0x2800;
+                var code = ch - 0x2800;
                 if (code < 0 || code > 255)
                 {
                     throw new ArgumentException("Characters must belong to the Unicode Braille block.");

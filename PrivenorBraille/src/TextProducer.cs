@@ -7,7 +7,7 @@ using System.Collections.Generic;
 namespace Privenor.Braille
 {
     /// <summary>
-    /// A class that implements the IProducerInterface such that given a stream of input
+    /// A class that implements the IProducer interface such that given a stream of input
     /// it produces a text file.
     /// </summary>
     public class TextProducer : IProducer
@@ -202,7 +202,7 @@ namespace Privenor.Braille
                 if (_page > 1)
                 {
                     // Add FF char to start new page
-                    _output.Append((char)0x0C);
+                    _output.Append('\f');
                 }
                 // The header line counts toward LinesPerPage. With 25 lines per page and a header,
                 // 24 text lines fit. HeadingMargin newlines are not counted.

@@ -247,30 +247,30 @@ namespace Privenor.Braille
 
                 switch (format)
                 {
-                    case DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.Bullet:
+                    case NumberFormatValues.Bullet:
                         listInfo = new ListItemInfo(level, _listCounts[listKey], ListTypes.Bulleted);
                         break;
 
-                    case DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.Decimal:
+                    case NumberFormatValues.Decimal:
                         listInfo = new ListItemInfo(level, _listCounts[listKey], ListTypes.Numeric);
                         break;
 
-                    case DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.ArabicAlpha:
+                    case NumberFormatValues.ArabicAlpha:
                         listInfo = new ListItemInfo(level, _listCounts[listKey], ListTypes.AlphabeticalArabic);
                         break;
 
-                    case DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.LowerLetter:
+                    case NumberFormatValues.LowerLetter:
                         listInfo = new ListItemInfo(level, _listCounts[listKey], ListTypes.AlphabeticalLatin);
                         break;
 
-                    case DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.UpperLetter:
+                    case NumberFormatValues.UpperLetter:
                         listInfo = new ListItemInfo(level, _listCounts[listKey], ListTypes.AlphabeticalLatin);
                         break;
 
                     // Roman numbering and any other format give no list info, so the paragraph is
-                    // emitted with neither list formatting nor alignment.
-                    case DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.UpperRoman:
-                    case DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.LowerRoman:
+                    // emitted as an ordinary one, with its alignment.
+                    case NumberFormatValues.UpperRoman:
+                    case NumberFormatValues.LowerRoman:
                         break;
                 }
 
